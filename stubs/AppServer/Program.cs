@@ -64,15 +64,14 @@ namespace AppServer
         public int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
             Call("ProgramLogin", (object)pDataIN);
-            pDataOUT = null;
-            if (pDataIN == null || pDataIN.Length == 0 || string.IsNullOrEmpty(pDataIN[0] as string))
+            if (Size(pDataIN) == 0 || string.IsNullOrEmpty(pDataIN[0] as string))
             {
+                pDataOUT = null;
                 pStError = "ProgramLogin: the user is empty";
                 return 1;
             }
             loggedIn = true;
-            pDataOUT = pDataIN;
-            pStError = "";
+            Echo(pDataIN, out pDataOUT, out pStError);
             return 0;
         }
 
