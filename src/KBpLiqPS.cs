@@ -47,12 +47,13 @@ namespace KBpLiqPSBD
         }
         /// <summary>
         /// Stores the endpoint values so InicializaServer can reconnect later. The old channel is
-        /// replaced without being closed.
+        /// aborted before it is replaced.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null) ((IClientChannel)com).Abort();
             com = new KactusDiscovery.ServiceWrapper<IKBpLiqPSWCF>(valueA, valueB).Channel;
         }
 
