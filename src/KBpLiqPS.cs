@@ -86,7 +86,7 @@ namespace KBpLiqPSBD
             {
                 throw new COMException(ex.Message);
             }
-            catch (System.ServiceModel.CommunicationException e)
+            catch (System.ServiceModel.CommunicationException)
             {                
                 InicializaServer();
                 object returnObject = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
@@ -99,7 +99,7 @@ namespace KBpLiqPSBD
                     return returnObject;
                 }
             }
-            catch (System.TimeoutException e)
+            catch (System.TimeoutException)
             {
                 InicializaServer();
                 object returnObject = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
@@ -152,14 +152,14 @@ namespace KBpLiqPSBD
             {
                 throw new COMException(ex.Message);
             }
-            catch (System.ServiceModel.CommunicationException e)
+            catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
                 object returnObject = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref param, ref OwnerData);
                 Params = "";
                 return returnObject;
             }
-            catch (System.TimeoutException e)
+            catch (System.TimeoutException)
             {
                 InicializaServer();
                 object returnObject = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref param, ref OwnerData);
