@@ -565,10 +565,10 @@ namespace KBpLiqPSBD
         {
             try
             {
-                var dataIn1 = (object[])pDataIn;
-                object[] dataOut1;
-                var rs = com.Procesar(dataIn1, out dataOut1, out pStError);
-                pDataOut = dataOut1;
+                var dataIN = (object[])pDataIn;
+                object[] dataOut;
+                var rs = com.Procesar(dataIN, out dataOut, out pStError);
+                pDataOut = dataOut;
                 return rs;
             }
             catch (System.ServiceModel.FaultException ex)
@@ -600,10 +600,10 @@ namespace KBpLiqPSBD
         {
             try
             {
-                var dataIn1 = (object[])pDataIn;
-                object[] dataOut1;
-                var rs = com.Progreso(dataIn1, out dataOut1, out pStError);
-                pDataOut = dataOut1;
+                var dataIN = (object[])pDataIn;
+                object[] dataOut;
+                var rs = com.Progreso(dataIN, out dataOut, out pStError);
+                pDataOut = dataOut;
                 return rs;
             }
             catch (System.ServiceModel.FaultException ex)
