@@ -417,7 +417,6 @@ namespace KBpLiqPSBD
             try
             {
                 com.ActualizarSalidas(pStCodProg);
-                return;
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -469,8 +468,7 @@ namespace KBpLiqPSBD
             try
             {
                 var dataIN = (object[])pDataIN;
-                var rs = com.GenerarRMT(dataIN);
-                return rs;
+                return com.GenerarRMT(dataIN);
             }
             catch (System.ServiceModel.FaultException ex)
             {
