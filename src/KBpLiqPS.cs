@@ -131,9 +131,8 @@ namespace KBpLiqPSBD
 
             object[] param;
 
-            // The DBNull test can never be true here, because a DBNull is never an object[]. Any
-            // value that is not an array is wrapped in a one-element array.
-            if (Params is object[] && (Params is System.DBNull == false))            
+            // Any value that is not an array is wrapped in a one-element array.
+            if (Params is object[])
                 param = (Object[])Params;
             else
             {
