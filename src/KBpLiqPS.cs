@@ -7,7 +7,7 @@ namespace KBpLiqPSBD
 {
     /// <summary>
     /// COM class exposing IKBpLiqPS and Midas.IAppServer over one WCF session channel.
-    /// Set_Appserver must run before any other call, because until then com is null.
+    /// Set_Appserver must run before any other call, because until then channel is null.
     /// </summary>
     [ComVisible(true)]
     [ClassInterface(ClassInterfaceType.AutoDual)]
@@ -15,7 +15,7 @@ namespace KBpLiqPSBD
     [ProgId("KBpLiqPSBD.KBpLiqPS")]
     public class KBpLiqPS : IKBpLiqPS, Midas.IAppServer, IDisposable
     {
-        private IKBpLiqPSWCF com;
+        private IKBpLiqPSWCF channel;
         /// <summary>
         /// Timeout messages append this fixed user-facing text in place of the exception's own
         /// message.
@@ -53,8 +53,8 @@ namespace KBpLiqPSBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            if (com != null) ((IClientChannel)com).Abort();
-            com = new KactusDiscovery.ServiceWrapper<IKBpLiqPSWCF>(valueA, valueB).Channel;
+            if (channel != null) ((IClientChannel)channel).Abort();
+            channel = new KactusDiscovery.ServiceWrapper<IKBpLiqPSWCF>(valueA, valueB).Channel;
         }
 
         void OnChannelFaulted(object sender, EventArgs e)
@@ -71,7 +71,7 @@ namespace KBpLiqPSBD
         {
             try
             {
-                object returnObject = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                object returnObject = channel.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
 
                 if (returnObject == null)
                 {
@@ -89,7 +89,7 @@ namespace KBpLiqPSBD
             catch (System.ServiceModel.CommunicationException)
             {                
                 InicializaServer();
-                object returnObject = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                object returnObject = channel.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 if (returnObject == null)
                 {
                     return DBNull.Value;
@@ -102,7 +102,7 @@ namespace KBpLiqPSBD
             catch (System.TimeoutException)
             {
                 InicializaServer();
-                object returnObject = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                object returnObject = channel.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 if (returnObject == null)
                 {
                     return DBNull.Value;
@@ -141,7 +141,7 @@ namespace KBpLiqPSBD
             }
             try
             {
-                    object returnObject = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref param, ref OwnerData);
+                    object returnObject = channel.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref param, ref OwnerData);
                     Params = "";
                     return returnObject;
 
@@ -154,14 +154,14 @@ namespace KBpLiqPSBD
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                object returnObject = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref param, ref OwnerData);
+                object returnObject = channel.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref param, ref OwnerData);
                 Params = "";
                 return returnObject;
             }
             catch (System.TimeoutException)
             {
                 InicializaServer();
-                object returnObject = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref param, ref OwnerData);
+                object returnObject = channel.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref param, ref OwnerData);
                 Params = "";
                 return returnObject;
             }
@@ -189,7 +189,7 @@ namespace KBpLiqPSBD
             }
             try
             {
-                return com.AS_DataRequest(ProviderName, dataIn);
+                return channel.AS_DataRequest(ProviderName, dataIn);
             }
 
             catch (System.ServiceModel.FaultException ex)
@@ -199,7 +199,7 @@ namespace KBpLiqPSBD
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                return com.AS_DataRequest(ProviderName, dataIn);
+                return channel.AS_DataRequest(ProviderName, dataIn);
             }
             catch (System.TimeoutException ex)
             {
@@ -214,7 +214,7 @@ namespace KBpLiqPSBD
         {
             try
             {
-                return com.AS_GetProviderNames();
+                return channel.AS_GetProviderNames();
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -223,7 +223,7 @@ namespace KBpLiqPSBD
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                return com.AS_GetProviderNames();
+                return channel.AS_GetProviderNames();
             }
             catch (System.TimeoutException ex)
             {
@@ -239,7 +239,7 @@ namespace KBpLiqPSBD
         {
             try
             {
-                return com.AS_GetParams(ProviderName, ref OwnerData);
+                return channel.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -248,7 +248,7 @@ namespace KBpLiqPSBD
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                return com.AS_GetParams(ProviderName, ref OwnerData);
+                return channel.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (System.TimeoutException ex)
             {
@@ -263,7 +263,7 @@ namespace KBpLiqPSBD
         {
             try
             {
-                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
+                return channel.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -272,7 +272,7 @@ namespace KBpLiqPSBD
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
+                return channel.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (System.TimeoutException ex)
             {
@@ -290,7 +290,7 @@ namespace KBpLiqPSBD
         {
             try
             {
-                com.AS_Execute(ProviderName, CommandText, ref Params, ref OwnerData);
+                channel.AS_Execute(ProviderName, CommandText, ref Params, ref OwnerData);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -320,7 +320,7 @@ namespace KBpLiqPSBD
                 g_data_in = p_data_in;
                 var dataIN = (object[])p_data_in;
                 object[] result;
-                var rs = com.ProgramLogin(dataIN, out result, out p_txtError);
+                var rs = channel.ProgramLogin(dataIN, out result, out p_txtError);
                 p_data_out = result;
                 return rs;
             }
@@ -365,7 +365,7 @@ namespace KBpLiqPSBD
             try
             {
                 object[] dataOut;
-                var rs = com.Generic(dataIn, out dataOut);
+                var rs = channel.Generic(dataIn, out dataOut);
                 pDataOUT = dataOut;
                 return rs;
             }
@@ -391,7 +391,7 @@ namespace KBpLiqPSBD
         {
             try
             {
-                return com.BuscarFechaServidor();
+                return channel.BuscarFechaServidor();
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -415,7 +415,7 @@ namespace KBpLiqPSBD
         {
             try
             {
-                com.ActualizarSalidas(pStCodProg);
+                channel.ActualizarSalidas(pStCodProg);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -441,7 +441,7 @@ namespace KBpLiqPSBD
             {
                 var dataIN = (object[])pArrPrograma;
                 object[] result;
-                com.BuscarPathProgramaArreglo(dataIN, pStParams, pStTipUsua, pStCodUsua, out result);
+                channel.BuscarPathProgramaArreglo(dataIN, pStParams, pStTipUsua, pStCodUsua, out result);
                 pDataOUT = result;
             }
             catch (System.ServiceModel.FaultException ex)
@@ -467,7 +467,7 @@ namespace KBpLiqPSBD
             try
             {
                 var dataIN = (object[])pDataIN;
-                return com.GenerarRMT(dataIN);
+                return channel.GenerarRMT(dataIN);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -491,7 +491,7 @@ namespace KBpLiqPSBD
             try
             {
                 var dataIN = (object[])pDataIN;
-                com.AsignaEmpresa(dataIN);
+                channel.AsignaEmpresa(dataIN);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -522,7 +522,7 @@ namespace KBpLiqPSBD
             {
                 var dataIN = (object[])pDataIN;
                 object[] dataOut;
-                var rs = com.EjecutarSQL(dataIN, out dataOut, out pStError);
+                var rs = channel.EjecutarSQL(dataIN, out dataOut, out pStError);
                 pDataOUT = dataOut;
                 return rs;
             }
@@ -535,7 +535,7 @@ namespace KBpLiqPSBD
                 InicializaServer();
                 var dataIN = (object[])pDataIN;
                 object[] dataOut;
-                var rs = com.EjecutarSQL(dataIN, out dataOut, out pStError);
+                var rs = channel.EjecutarSQL(dataIN, out dataOut, out pStError);
                 pDataOUT = dataOut;
                 return rs;
             }
@@ -544,7 +544,7 @@ namespace KBpLiqPSBD
                 InicializaServer();
                 var dataIN = (object[])pDataIN;
                 object[] dataOut;
-                var rs = com.EjecutarSQL(dataIN, out dataOut, out pStError);
+                var rs = channel.EjecutarSQL(dataIN, out dataOut, out pStError);
                 pDataOUT = dataOut;
                 return rs;
             }
@@ -564,7 +564,7 @@ namespace KBpLiqPSBD
             {
                 var dataIN = (object[])pDataIn;
                 object[] dataOut;
-                var rs = com.Procesar(dataIN, out dataOut, out pStError);
+                var rs = channel.Procesar(dataIN, out dataOut, out pStError);
                 pDataOut = dataOut;
                 return rs;
             }
@@ -599,7 +599,7 @@ namespace KBpLiqPSBD
             {
                 var dataIN = (object[])pDataIn;
                 object[] dataOut;
-                var rs = com.Progreso(dataIN, out dataOut, out pStError);
+                var rs = channel.Progreso(dataIN, out dataOut, out pStError);
                 pDataOut = dataOut;
                 return rs;
             }
@@ -612,7 +612,7 @@ namespace KBpLiqPSBD
                 InicializaServer();
                 var dataIN = (object[])pDataIn;
                 object[] dataOut;
-                var rs = com.Progreso(dataIN, out dataOut, out pStError);
+                var rs = channel.Progreso(dataIN, out dataOut, out pStError);
                 pDataOut = dataOut;
                 return rs;
             }
@@ -621,7 +621,7 @@ namespace KBpLiqPSBD
                 InicializaServer();
                 var dataIN = (object[])pDataIn;
                 object[] dataOut;
-                var rs = com.Progreso(dataIN, out dataOut, out pStError);
+                var rs = channel.Progreso(dataIN, out dataOut, out pStError);
                 pDataOut = dataOut;
                 return rs;
             }            
@@ -637,15 +637,15 @@ namespace KBpLiqPSBD
         /// </summary>
         public void Dispose()
         {
-            if (com != null)
+            if (channel != null)
             {
-                if (((IClientChannel)com).State == System.ServiceModel.CommunicationState.Faulted)
+                if (((IClientChannel)channel).State == System.ServiceModel.CommunicationState.Faulted)
                 {
-                    ((IClientChannel)com).Abort();
+                    ((IClientChannel)channel).Abort();
                 }
                 else
                 {
-                    ((IClientChannel)com).Close();
+                    ((IClientChannel)channel).Close();
                 }
             }
 
